@@ -43,8 +43,8 @@ internal partial class Module1
         uint num = 200u;
         while (true)
         {
-            fkk((ElementBuffer*)ptr);
-            fhx((ElementBuffer*)ptr);
+            EmptyString((ElementBuffer*)ptr);
+            FreeExtra((ElementBuffer*)ptr);
             ptr = (NoNpiTable*)((byte*)ptr + 4);
             num--;
             if (num == 0)
@@ -54,8 +54,8 @@ internal partial class Module1
         }
         *(int*)((byte*)e + 4) = 0;
         NoNpiTable* ptr2 = (NoNpiTable*)((byte*)e + 8);
-        fkk((ElementBuffer*)ptr2);
-        fhx((ElementBuffer*)ptr2);
+        EmptyString((ElementBuffer*)ptr2);
+        FreeExtra((ElementBuffer*)ptr2);
     }
 
     /// <summary>
@@ -198,7 +198,7 @@ internal partial class Module1
     {
         *(int*)e = *(int*)h;
         *(int*)((byte*)e + 4) = *(int*)((byte*)h + 4);
-        fhk((CppSlot*)((byte*)e + 8), (CppSlot*)((byte*)h + 8));
+        CopyCString((CppSlot*)((byte*)e + 8), (CppSlot*)((byte*)h + 8));
         *(int*)((byte*)e + 12) = *(int*)((byte*)h + 12);
         Segment* ptr = (Segment*)((byte*)e + 16);
         // This is the distance from the destination to the source. Adding it to any destination
@@ -216,9 +216,9 @@ internal partial class Module1
             uint num4 = 21u;
             while (true)
             {
-                // Copies the slots with fhk, as the header slot at +8 is copied, rather than as
+                // Copies the slots with CopyCString, as the header slot at +8 is copied, rather than as
                 // raw ints.
-                fhk((CppSlot*)ptr3, (CppSlot*)((byte*)ptr3 + (nint)num3));
+                CopyCString((CppSlot*)ptr3, (CppSlot*)((byte*)ptr3 + (nint)num3));
                 ptr3 = (Segment*)((byte*)ptr3 + 4);
                 num4--;
                 if (num4 == 0)
@@ -420,18 +420,18 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// Returns true only when fih returns 0 for the two strings.
+    /// Returns true only when StringCompare returns 0 for the two strings.
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
     internal unsafe static bool IsStringEqual(sbyte* psz1, CppSlot* str2)
     {
-        return fih(str2, psz1) == 0;
+        return StringCompare(str2, psz1) == 0;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal unsafe static bool IsSingleChar(CppSlot* str1, sbyte ch2)
+    internal unsafe static bool IsNotSingleChar(CppSlot* str1, sbyte ch2)
     {
-        if (fkj((ElementBuffer*)str1) == 1 && fhw((ElementBuffer*)str1, 0) == ch2)
+        if (GetLength((ElementBuffer*)str1) == 1 && GetCharAt((ElementBuffer*)str1, 0) == ch2)
         {
             return false;
         }
@@ -545,7 +545,7 @@ internal partial class Module1
 
     internal unsafe static void SetFolderPath(CSelectFolderDialog* e, sbyte* lpcstrPath)
     {
-        fhk((CppSlot*)((byte*)e + 520), lpcstrPath);
+        CopyCString((CppSlot*)((byte*)e + 520), lpcstrPath);
     }
 
     internal unsafe static void RegisterExitHandler()
@@ -566,16 +566,16 @@ internal partial class Module1
         {
             // This is column one, 396 bytes before the cursor. The cursor itself walks column two.
             TaxIdTable* ptr2 = (TaxIdTable*)((byte*)ptr - 396);
-            fkk((ElementBuffer*)ptr2);
-            fhx((ElementBuffer*)ptr2);
-            fkk((ElementBuffer*)ptr);
-            fhx((ElementBuffer*)ptr);
+            EmptyString((ElementBuffer*)ptr2);
+            FreeExtra((ElementBuffer*)ptr2);
+            EmptyString((ElementBuffer*)ptr);
+            FreeExtra((ElementBuffer*)ptr);
             TaxIdTable* ptr3 = (TaxIdTable*)((byte*)ptr + 396);
-            fkk((ElementBuffer*)ptr3);
-            fhx((ElementBuffer*)ptr3);
+            EmptyString((ElementBuffer*)ptr3);
+            FreeExtra((ElementBuffer*)ptr3);
             TaxIdTable* ptr4 = (TaxIdTable*)((byte*)ptr + 792);
-            fkk((ElementBuffer*)ptr4);
-            fhx((ElementBuffer*)ptr4);
+            EmptyString((ElementBuffer*)ptr4);
+            FreeExtra((ElementBuffer*)ptr4);
             ptr = (TaxIdTable*)((byte*)ptr + 4);
             num--;
             if (num == 0)
@@ -584,8 +584,8 @@ internal partial class Module1
             }
         }
         *(int*)((byte*)e + 4) = 0;
-        fkk((ElementBuffer*)e);
-        fhx((ElementBuffer*)e);
+        EmptyString((ElementBuffer*)e);
+        FreeExtra((ElementBuffer*)e);
     }
 
     internal unsafe static void ExchangeTransmitControls(CTransmitConnection* e, CDataExchange* pDX)
@@ -617,11 +617,11 @@ internal partial class Module1
         CTransmitConnection* ptr = (CTransmitConnection*)((byte*)e + 184);
         // The text at +184 fills the first field and is also passed to dnj below, so both show the
         // same value.
-        fmf((CWnd*)((byte*)e + 652), fkh((ElementBuffer*)ptr));
-        fmf((CWnd*)((byte*)e + 768), fkh((ElementBuffer*)((byte*)e + 176)));
-        fmf((CWnd*)((byte*)e + 884), fkh((ElementBuffer*)((byte*)e + 180)));
+        fmf((CWnd*)((byte*)e + 652), GetCString((ElementBuffer*)ptr));
+        fmf((CWnd*)((byte*)e + 768), GetCString((ElementBuffer*)((byte*)e + 176)));
+        fmf((CWnd*)((byte*)e + 884), GetCString((ElementBuffer*)((byte*)e + 180)));
         CTransmitConnection* ptr2 = (CTransmitConnection*)((byte*)e + 1004);
-        dnj((CApax*)ptr2, fkh((ElementBuffer*)ptr));
+        dnj((CApax*)ptr2, GetCString((ElementBuffer*)ptr));
         dnk((CApax*)ptr2, *(int*)((byte*)e + 172));
         dni((CApax*)ptr2, *(int*)((byte*)e + 168));
         bool flag = dnh((CApax*)ptr2) == 8;
@@ -664,7 +664,7 @@ internal partial class Module1
         CTransmitConnection* ptr = (CTransmitConnection*)((byte*)e + 1004);
         dni((CApax*)ptr, *(int*)((byte*)e + 168));
         dnk((CApax*)ptr, *(int*)((byte*)e + 172));
-        dnj((CApax*)ptr, fkh((ElementBuffer*)((byte*)e + 184)));
+        dnj((CApax*)ptr, GetCString((ElementBuffer*)((byte*)e + 184)));
         dmx((CApax*)ptr);
         dnn((CApax*)ptr, 1);
     }

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Specialized;
+using System.Configuration;
 using System.Data.SqlClient;
 using System.Windows.Forms;
 
@@ -16,6 +18,27 @@ internal class CmSQLHandler : IDisposable
 	/// With userID "trusted" or "TRUSTED", connect ignores userID and password and uses Windows
 	/// integrated security.
 	/// </summary>
+	//the one shared handler
+	private static CmSQLHandler handler;
+	private static readonly object handlerLock = new object();
+
+	/// <summary>
+	/// The one shared handler, built from the CMSQL connection settings in the program's
+	/// App.config.
+	/// </summary>
+	public static CmSQLHandler getHandler()
+	{
+		lock (handlerLock)
+		{
+			if (handler == null)
+			{
+				NameValueCollection settings = ConfigurationManager.AppSettings;
+				handler = new CmSQLHandler(settings["CMSQLDataSource"], settings["CMSQLDatabase"], settings["CMSQLUserID"], settings["CMSQLPassword"]);
+			}
+			return handler;
+		}
+	}
+
 	public CmSQLHandler(string dataSource, string database, string userID, string password)
 	{
 		this.dataSource=dataSource;

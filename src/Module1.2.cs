@@ -409,12 +409,12 @@ internal partial class Module1
 	{
 		// Same save-copy pattern as the config dialog, on a larger block: current data at 156,
 		// saved copy at 12156.
-		CopyInsDefault((CCfgInsDefault*)((nint)e + 12156), (CCfgInsDefault*)((nint)e + 156));
-		ClearInsDefaultsChange( e );
+		AssignInsuranceDefault((CCfgInsDefault*)((nint)e + 12156), (CCfgInsDefault*)((nint)e + 156));
+		ClearInsDefaultsFlag( e );
 	}
 	unsafe static internal void CopyInsDefaultsFromSaved( EditInsDefaults* e )
 	{
-		CopyInsDefault((CCfgInsDefault*)((nint)e + 156), (CCfgInsDefault*)((nint)e + 12156));
+		AssignInsuranceDefault((CCfgInsDefault*)((nint)e + 156), (CCfgInsDefault*)((nint)e + 12156));
 		LoadInsDefaultsControls( e );
 	}
 	unsafe static internal void InitInsDefaultsControls( EditInsDefaults* e )
@@ -533,24 +533,24 @@ internal partial class Module1
 	/// </summary>
 	unsafe static internal bool notComment( ATL.CppSlot* sInputLine )
 	{
-		if (IsStringEmpty((ATL.ElementBuffer*)sInputLine))
+		if (IsEmptyString((ATL.ElementBuffer*)sInputLine))
 		{
 			return false;
 		}
-		if ((GetStringLength( (ATL.ElementBuffer*)sInputLine ) <= 2))
+		if ((GetLength( (ATL.ElementBuffer*)sInputLine ) <= 2))
 		{
 			return false;
 		}
-		if ((GetStringChar( (ATL.ElementBuffer*)sInputLine, 0 ) == 47 && GetStringChar( (ATL.ElementBuffer*)sInputLine, 1 ) == 47))
+		if ((GetCharAt( (ATL.ElementBuffer*)sInputLine, 0 ) == 47 && GetCharAt( (ATL.ElementBuffer*)sInputLine, 1 ) == 47))
 		{
 			return false;
 		}
 		stripComment( sInputLine );
 		int sIdx;
 		sIdx = 0;
-		while ((sIdx < GetStringLength( (ATL.ElementBuffer*)sInputLine )))
+		while ((sIdx < GetLength( (ATL.ElementBuffer*)sInputLine )))
 		{
-			if ((GetStringChar( (ATL.ElementBuffer*)sInputLine, sIdx ) != 32 && GetStringChar( (ATL.ElementBuffer*)sInputLine, sIdx ) != 9))
+			if ((GetCharAt( (ATL.ElementBuffer*)sInputLine, sIdx ) != 32 && GetCharAt( (ATL.ElementBuffer*)sInputLine, sIdx ) != 9))
 			{
 				return true;
 			}
@@ -855,19 +855,19 @@ internal partial class Module1
 		// Offset 4 holds the handle that maps to the managed SQL handler. The message is copied
 		// into a managed string, and the copy is passed by ref, so any text the handler writes
 		// back does not reach connMsg.
-		int LytecSqlObj = *(int*)((nint)e + 4);
+		GcHandleSlot* LytecSqlObj = (GcHandleSlot*)((nint)e + 4);
 		string sConMsg = new string( GetStringBuffer( (ATL.ElementBuffer*)connMsg ));
 		return GetSqlHandlerFromHandle( LytecSqlObj ).closeLytecConn( ref sConMsg );
 	}
 	unsafe static internal bool OpenLytecConnection( NL_CLytecSqlHandler* e, ATL.CppSlot* connMsg )
 	{
-		int LytecSqlObj = *(int*)((nint)e + 4);
+		GcHandleSlot* LytecSqlObj = (GcHandleSlot*)((nint)e + 4);
 		string sConMsg = new string( GetStringBuffer( (ATL.ElementBuffer*)connMsg ));
 		return GetSqlHandlerFromHandle( LytecSqlObj ).openLytecConn( ref sConMsg );
 	}
 	unsafe static internal bool SetDbConnectionValues( NL_CLytecSqlHandler* e, ATL.CppSlot* dataSource, ATL.CppSlot* initialCat, ATL.CppSlot* userID, ATL.CppSlot* password )
 	{
-		int LytecSqlObj = *(int*)((nint)e + 4);
+		GcHandleSlot* LytecSqlObj = (GcHandleSlot*)((nint)e + 4);
 		return GetSqlHandlerFromHandle( LytecSqlObj ).setDBConnectValues( new string( GetStringBuffer( (ATL.ElementBuffer*)dataSource )), new string( GetStringBuffer( (ATL.ElementBuffer*)initialCat )), new string( GetStringBuffer( (ATL.ElementBuffer*)userID )), new string( GetStringBuffer( (ATL.ElementBuffer*)password )));
 	}
 	unsafe static internal void FreeGcHandle( GcHandleSlot* e )

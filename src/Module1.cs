@@ -1,3 +1,4 @@
+using ATL;
 /// \file ConfigParam.cs
 internal partial class Module1
 {

@@ -47,6 +47,31 @@ namespace Maintenance
 		}
 		
 		/// <summary>
+		/// Stores an edit, only where isWritable: a shown choice "desc (value)" goes back to its raw
+		/// value (the reverse of getValue), free text is stored as typed.
+		/// </summary>
+		public virtual unsafe void setValue(string tag, string value)
+		{
+			if(!isWritable(tag))
+			{
+				return;
+			}
+			Tag tableParams=Tag.getTagParameters(tag);
+			if(!tableParams.isFreeForm())
+			{
+				for(int i=0;i<tableParams.getValidValues().Length;i++)
+				{
+					if(tableParams.getValidValues()[i].getHumanReadableValue()==value)
+					{
+						value=tableParams.getValidValues()[i].getValue();
+						break;
+					}
+				}
+			}
+			Module1.SetConfigValue(cfg, tag, value);
+		}
+		
+		/// <summary>
 		/// Same scope rule as ValueConverter.isWritable; keep both in step.
 		/// </summary>
 		public virtual unsafe bool isWritable(string tagName){
