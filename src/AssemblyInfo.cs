@@ -15,3 +15,4 @@ using System.Runtime.InteropServices;
 
 // The following GUID is for the ID of the typelib if this project is exposed to COM
 [assembly: Guid("e3feb38a-7020-443b-87cf-925bb850597c")]
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("ClaimMaster2009.Tests")]
