@@ -21,7 +21,7 @@ namespace Maintenance
 		public unsafe MaintenanceForm()
 		{
 			Text = "ClaimMaster Config Maintenance";
-			Size = new Size(900, 650);
+			Size = new Size(1000, 650);
 			// A CCfgParam block from the native heap (92 bytes, as in the config dialog).
 			cfg = (ConfigParam.CCfgParam*)Module1.@new(92);
 			pages = new Category[] { new CategoryPractice(), new CategoryStandard(), new CategoryOptional(), new CategoryTest() };
@@ -75,7 +75,7 @@ namespace Maintenance
 			text.Padding = new Padding(0, 6, 0, 0);
 			ComboBox box = new ComboBox();
 			box.DropDownStyle = ComboBoxStyle.DropDownList;
-			box.Width = 160;
+			box.Width = 150;
 			panel.Controls.Add(text);
 			panel.Controls.Add(box);
 			return box;
