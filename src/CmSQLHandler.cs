@@ -18,6 +18,25 @@ internal class CmSQLHandler : IDisposable
 	/// With userID "trusted" or "TRUSTED", connect ignores userID and password and uses Windows
 	/// integrated security.
 	/// </summary>
+	public CmSQLHandler(string dataSource, string database, string userID, string password)
+	{
+		this.dataSource=dataSource;
+		this.database=database;
+		this.userID=userID;
+		this.password=password;
+		this.connection=null;
+	}
+
+	public CmSQLHandler()
+	{
+		string str = "";
+		this.dataSource=str;
+		this.database=str;
+		this.userID=str;
+		this.password=str;
+		this.connection=null;
+	}
+
 	//the one shared handler
 	private static CmSQLHandler handler;
 	private static readonly object handlerLock = new object();
@@ -37,25 +56,6 @@ internal class CmSQLHandler : IDisposable
 			}
 			return handler;
 		}
-	}
-
-	public CmSQLHandler(string dataSource, string database, string userID, string password)
-	{
-		this.dataSource=dataSource;
-		this.database=database;
-		this.userID=userID;
-		this.password=password;
-		this.connection=null;
-	}
-
-	public CmSQLHandler()
-	{
-		string str = "";
-		this.dataSource=str;
-		this.database=str;
-		this.userID=str;
-		this.password=str;
-		this.connection=null;
 	}
 
 	private void finalize()

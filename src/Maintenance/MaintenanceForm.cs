@@ -42,8 +42,9 @@ namespace Maintenance
 			saveButton.Click += delegate { saveConfig(); };
 			status = new Label();
 			status.AutoSize = true;
-			status.Padding = new Padding(0, 6, 0, 0);
-			top.Controls.AddRange(new Control[] { loadButton, saveButton, status });
+			status.Dock = DockStyle.Top;
+			status.Padding = new Padding(3, 0, 0, 6);
+			top.Controls.AddRange(new Control[] { loadButton, saveButton });
 
 			tabs = new TabControl();
 			tabs.Dock = DockStyle.Fill;
@@ -56,6 +57,7 @@ namespace Maintenance
 				tabs.TabPages.Add(page);
 			}
 			Controls.Add(tabs);
+			Controls.Add(status);
 			Controls.Add(top);
 			FormClosed += delegate { Module1.procClosePgm(); };
 
@@ -114,6 +116,7 @@ namespace Maintenance
 			{
 				pages[i].cfg = cfg;
 				((PropertyGrid)tabs.TabPages[i].Controls[0]).SelectedObject = pages[i];
+				tabs.TabPages[i].Controls[0].Refresh();
 			}
 			saveButton.Enabled = true;
 			status.Text = level != "c" ? "Loaded " + (string)levelBox.SelectedItem + " config."

@@ -163,10 +163,20 @@ public class ConfigTests
             PropertyGrid grid = (PropertyGrid)form.tabs.TabPages[0].Controls[0];
             Assert.Equal("Jane Smith", ((CategoryPractice)grid.SelectedObject).contactname);
             Assert.IsType<CategoryTest>(((PropertyGrid)form.tabs.TabPages[3].Controls[0]).SelectedObject);
+            // A second Load shows the new config at once: the grid reloads its rows (the same
+            // page object again is no change to Mono's PropertyGrid, which then keeps its old rows).
+            GridItem shown = grid.SelectedGridItem;
+            form.practiceBox.SelectedItem = "Hillside Practice";
+            form.insuranceBox.SelectedItem = "Blue Cross";
+            form.loadSelectedConfig();
+            Assert.StartsWith("New practice config", form.status.Text);
+            Assert.NotSame(shown, grid.SelectedGridItem);
+            Assert.Equal("", grid.SelectedGridItem.Value);
             form.levelBox.SelectedItem = "Insurance";
             form.insuranceBox.SelectedItem = "";
             form.loadSelectedConfig();
             Assert.StartsWith("Choose", form.status.Text);
+            Assert.True(form.status.Parent.ClientRectangle.Contains(form.status.Bounds), "the status shows whole at the default size");
         }
     }
 
