@@ -116,6 +116,9 @@ public class ConfigTests
         System.IO.Directory.CreateDirectory(dir);
         string file = System.IO.Path.Combine(dir, "rates.tbl");
         System.IO.File.WriteAllText(file, "");
+        // Mono's dialog opens in the folder it last used, else on the desktop folder; where that
+        // is gone (a removed clone, no ~/Desktop) it first shows a modal error, and the test hangs.
+        System.Environment.SetEnvironmentVariable("XDG_DESKTOP_DIR", dir);
         bool filterShown = false;
         Timer timer = new Timer();
         timer.Interval = 500;
