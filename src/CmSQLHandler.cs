@@ -88,15 +88,17 @@ internal class CmSQLHandler : IDisposable
 										+ "Integrated Security=SSPI;";
 			}
 
+			if (connection != null) connection.Dispose();
 			// The connection string quotes each value in double quotes, so a value containing a
 			// double quote breaks the string.
 			connection = new SqlConnection(userPass);
 			try {
 				connection.Open();
 			} catch (Exception e) {
-				// The message shows the full connection string, which includes the password for
-				// non-trusted logins.
-				MessageBox.Show("There was an error connecting to CMSQL using " + connection.ConnectionString.ToString() + "Please exit. Then ensure Lytec is running and connection info is good and try again", "Connection Error", MessageBoxButtons.OK);
+				// The message shows the connection string without the password.
+				SqlConnectionStringBuilder shown = new SqlConnectionStringBuilder(connection.ConnectionString);
+				shown.Remove("Password");
+				MessageBox.Show("There was an error connecting to CMSQL using " + shown.ConnectionString.ToString() + ";Please exit. Then ensure Lytec is running and connection info is good and try again", "Connection Error", MessageBoxButtons.OK);
 				throw new Exception("There was a connection problem. Error: " + e.Message);
 			}
 		}

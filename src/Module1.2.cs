@@ -456,8 +456,8 @@ internal partial class Module1
 		CMSFlexGrid* fg = (CMSFlexGrid*)((nint)e + 172);
 		SetGridRedraw(fg, 0);
 		int lstRowIndx = GetGridRow(fg);
-		// Rows 0 and 1 are skipped, so only rows from 2 upward are moved. When the condition
-		// fails, redraw is left off, because SetGridRedraw(fg, 1) runs only inside the branch.
+		// Rows 0 and 1 are skipped, so only rows from 2 upward are moved. Redraw is turned back
+		// on either way.
 		if ((lstRowIndx > 1))
 		{
 			SetGridCol(fg, 1);
@@ -471,27 +471,27 @@ internal partial class Module1
 			SetGridCellBackColor(fg, 0xFFFFB0);
 			SetGridCellForeColor(fg, 255);
 			ClearGridSelection(fg);
-			SetGridRedraw(fg, 1);
 		}
+		SetGridRedraw(fg, 1);
 	}
 	unsafe static internal void OnPayKeyInsert( CEditPay* e, short* KeyCode, short Shift )
 	{
 		CMSFlexGrid* fg = (CMSFlexGrid*)((nint)e + 172);
 		SetGridRedraw(fg, 0);
 		int lstRowIndx = GetGridRow(fg);
-		if ((lstRowIndx > 1))
+		if ((lstRowIndx > 1) && (lstRowIndx < GetGridRows(fg) - 1))
 		{
 			SetGridCol(fg, 1);
 			SetGridCellBackColor(fg, 0xFFFFFF);
 			SetGridCellForeColor(fg, 0x400000);
-			// Moves the highlight one row down. No check is made against the last row here.
+			// Moves the highlight one row down; on the last row it stays.
 			SetGridRow(fg, lstRowIndx + 1);
 			SetGridCol(fg, 1);
 			SetGridCellBackColor(fg, 0xFFFFB0);
 			SetGridCellForeColor(fg, 255);
 			ClearGridSelection(fg);
-			SetGridRedraw(fg, 1);
 		}
+		SetGridRedraw(fg, 1);
 	}
 	unsafe static internal void OnPayGridReset( CEditPay* e )
 	{
@@ -618,8 +618,8 @@ internal partial class Module1
 	{
 		// Each int at offsets 320 to 424 holds the enable state of one menu command, presumably
 		// read by update handlers. Group cases write several slots, and the later cases recurse
-		// into single items. eDisableAllMenu goes through eDisableTransmitMenu, which does not
-		// touch the receive items.
+		// into single items. eDisableAllMenu goes through eDisableTransmitMenu and then disables
+		// the other transmit and receive items as well.
 		switch (eItemName)
 		{
 			case MENU_ITEM.eTransmitMenu:
@@ -728,10 +728,11 @@ internal partial class Module1
 				SetMenuItemState(e, MENU_ITEM.eDlgBoxMenu, MENU_ITEM_CHOICE.eMenuEnable);
 				break;
 		
-			// eDisableAllMenu does not itself disable eTransmitQueueMenu, so the queue items keep
-			// their previous state.
 			case MENU_ITEM.eDisableAllMenu:
 				SetMenuItemState(e, MENU_ITEM.eDisableTransmitMenu, MENU_ITEM_CHOICE.eMenuDisable);
+				SetMenuItemState(e, MENU_ITEM.eTransmitMenu, MENU_ITEM_CHOICE.eMenuDisable);
+				SetMenuItemState(e, MENU_ITEM.eReceiveMenu, MENU_ITEM_CHOICE.eMenuDisable);
+				SetMenuItemState(e, MENU_ITEM.eAllReceiveMenu, MENU_ITEM_CHOICE.eMenuDisable);
 				break;
 		
 			case MENU_ITEM.eEnableTransmitMenu:
@@ -853,17 +854,21 @@ internal partial class Module1
 	unsafe static internal bool CloseLytecConnection( NL_CLytecSqlHandler* e, ATL.CppSlot* connMsg )
 	{
 		// Offset 4 holds the handle that maps to the managed SQL handler. The message is copied
-		// into a managed string, and the copy is passed by ref, so any text the handler writes
-		// back does not reach connMsg.
+		// into a managed string, passed by ref, and any text the handler writes back is copied
+		// into connMsg.
 		GcHandleSlot* LytecSqlObj = (GcHandleSlot*)((nint)e + 4);
 		string sConMsg = new string( GetStringBuffer( (ATL.ElementBuffer*)connMsg ));
-		return GetSqlHandlerFromHandle( LytecSqlObj ).closeLytecConn( ref sConMsg );
+		bool closed = GetSqlHandlerFromHandle( LytecSqlObj ).closeLytecConn( ref sConMsg );
+		AssignText( connMsg, sConMsg );
+		return closed;
 	}
 	unsafe static internal bool OpenLytecConnection( NL_CLytecSqlHandler* e, ATL.CppSlot* connMsg )
 	{
 		GcHandleSlot* LytecSqlObj = (GcHandleSlot*)((nint)e + 4);
 		string sConMsg = new string( GetStringBuffer( (ATL.ElementBuffer*)connMsg ));
-		return GetSqlHandlerFromHandle( LytecSqlObj ).openLytecConn( ref sConMsg );
+		bool opened = GetSqlHandlerFromHandle( LytecSqlObj ).openLytecConn( ref sConMsg );
+		AssignText( connMsg, sConMsg );
+		return opened;
 	}
 	unsafe static internal bool SetDbConnectionValues( NL_CLytecSqlHandler* e, ATL.CppSlot* dataSource, ATL.CppSlot* initialCat, ATL.CppSlot* userID, ATL.CppSlot* password )
 	{

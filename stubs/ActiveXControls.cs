@@ -1,13 +1,13 @@
 // Stand-in for two ActiveX controls and their MFC wrappers: the MSFlexGrid grid (CMSFlexGrid:
-// row, column, redraw and cell colours kept per control) and the modem control (CApax, a
-// device: its calls are recorded, and its state is set by SetApaxDeviceState).
+// row count, row, column, redraw and cell colours kept per control) and the modem control
+// (CApax, a device: its calls are recorded, and its state is set by SetApaxDeviceState).
 using System.Collections.Generic;
 
 internal partial class Module1
 {
     internal class FlexGrid
     {
-        public int row, col, redraw = 1, refreshes;
+        public int rows = 2, row, col, redraw = 1, refreshes;
         public readonly Dictionary<long, int[]> cellColors = new Dictionary<long, int[]>();
 
         public int[] Cell(int r, int c)
@@ -35,6 +35,7 @@ internal partial class Module1
         }
     }
 
+    internal static unsafe int GetGridRows(CMSFlexGrid* pthis) => GridOf(pthis).rows;
     internal static unsafe int GetGridRow(CMSFlexGrid* pthis) => GridOf(pthis).row;
     internal static unsafe void SetGridRow(CMSFlexGrid* pthis, int row) => GridOf(pthis).row = row;
     internal static unsafe void SetGridCol(CMSFlexGrid* pthis, int col) => GridOf(pthis).col = col;

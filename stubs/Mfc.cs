@@ -63,6 +63,9 @@ internal partial class Module1
         }
     }
 
+    /// <summary>
+    /// The CString assignment from a managed string, as ANSI text.
+    /// </summary>
     internal static unsafe void AssignText(CppSlot* str, string text)
     {
         sbyte* ansi = (sbyte*)@new((uint)text.Length + 1u);

@@ -29,6 +29,7 @@ namespace FileNameEditorNamespace
                 // Stores only the file name, not the path; cancelling keeps the old value.
                 value = new FileInfo(ofd.FileName).Name;
             }
+            ofd.Dispose();
 
             return value;
         }

@@ -389,13 +389,15 @@ namespace LytecSql
                     sSecondPart = dollarAmountOut.Substring(dollarAmountOut.IndexOf(".") + 1, dollarAmountOut.Length - dollarAmountOut.IndexOf(".") - 1);
                     if (sSecondPart.Length > 2)
                     {
-                        if (Convert.ToInt32(sSecondPart.Substring(2, 1)) > 5)
+                        if (Convert.ToInt32(sSecondPart.Substring(2, 1)) >= 5)
                         {
                             string sTempVal;
                             sTempVal = sFirstPart.Substring(0, sFirstPart.Length - 1);
                             sTempVal = sTempVal + sSecondPart.Substring(0, 3);
 
-                            sSecondPart = Convert.ToString(Convert.ToInt32(sTempVal) + 1);
+                            // Adds one cent away from zero, carrying into the whole part.
+                            sSecondPart = Convert.ToString(Math.Abs(Convert.ToInt32(sTempVal)) + 10).PadLeft(4, '0');
+                            sFirstPart = (sFirstPart.StartsWith("-") ? "-" : "") + sSecondPart.Substring(0, sSecondPart.Length - 3) + ".";
                             sSecondPart = sSecondPart.Substring(sSecondPart.Length - 3, 2);
                         }
                     }
@@ -927,10 +929,9 @@ namespace LytecSql
             sqlStatement = "select  (select count(*) from [billing detail] bd2 where bd2.[sub item] = 0 " +
                             "and bd2.[print detail] = 1 ";
 
-            // This condition names the alias chg, which is not declared in this subquery.
             if (sTranType == "SKIP01CHARGE")
             {
-                sqlStatement = sqlStatement + " and chg.Charge != 0.01 ";
+                sqlStatement = sqlStatement + " and bd2.Charge != 0.01 ";
             }
             sqlStatement = sqlStatement + " and bd2.billing = @billNo" + ") - count(*) as notCustPaid from [billing detail] bd " +
                             "inner join [bill detail custom field] bdc  on bd.[unique id] = bdc.[id] " +

@@ -110,8 +110,8 @@ namespace Maintenance
 		}
 		
 		/// <summary>
-		/// An unknown name returns a placeholder tag named "NULL" with no valid values, so callers
-		/// that read getValidValues().Length fail on it.
+		/// An unknown name returns a placeholder tag named "NULL" with an empty list of valid
+		/// values.
 		/// </summary>
 		public static Tag getTagParameters(string tag)
 		{
@@ -125,7 +125,7 @@ namespace Maintenance
 			}
 			
 			string str = "";
-			return new Tag("NULL", false, str, str, str);
+			return new Tag("NULL", false, str, str, str, new ValidValue[0]);
 		}
 		
 		public static Tag[] getTags() 

@@ -1,3 +1,6 @@
+using System;
+using System.Reflection;
+using System.Windows.Forms;
 using LytecSql;
 using Xunit;
 
@@ -45,6 +48,7 @@ public class BillingTests
     [InlineData("1002", "", "Y", "Y", "64.01")]
     [InlineData("1002", "SKIP01CHARGE", "Y", "Y", "64.00")]
     [InlineData("1003", "", "Y", "Y", "95.25")]
+    [InlineData("1003", "SKIP01CHARGE", "Y", "Y", "95.25")]
     [InlineData("1001", "GETADJUDDATE", "N", "Y", "20230520")]
     public void BillPaidFollowsPaymentTypesClaimLevelAndOverrides(string billing, string tranType, string primInsPayOnly, string incClaimLvlPay, string expected)
     {
@@ -143,5 +147,20 @@ public class BillingTests
             Assert.False(cmsql.connected());
         }
         Assert.Same(CmSQLHandler.getHandler(), CmSQLHandler.getHandler());
+        // A failed login shows its connection string, but not the password.
+        string shown = null;
+        Timer timer = new Timer();
+        timer.Interval = 500;
+        timer.Tick += delegate
+        {
+            timer.Stop();
+            Form box = Application.OpenForms[Application.OpenForms.Count - 1];
+            shown = (string)box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box);
+            box.Close();
+        };
+        timer.Start();
+        Assert.ThrowsAny<Exception>(() => new CmSQLHandler(SqlServerFixture.DataSource, "CMSQL", SqlServerFixture.User, "wrong-secret").connect());
+        Assert.Contains("CMSQL", shown);
+        Assert.DoesNotContain("wrong-secret", shown);
     }
 }

@@ -38,6 +38,7 @@ public class ConfigTests
         Assert.True(contact.isFreeForm());
         Assert.Equal(60, contact.getMaxLength());
         Assert.Equal("NULL", Tag.getTagParameters("no such tag").getName());
+        Assert.Empty(Tag.getTagParameters("no such tag").getValidValues());
     }
 
     [Fact]

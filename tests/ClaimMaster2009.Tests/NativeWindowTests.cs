@@ -66,7 +66,7 @@ public unsafe class NativeWindowTests
     [InlineData("eReceiveEobFaxMenu", 1, new[] { 404 }, new int[0])]
     [InlineData("eEnableDlgBoxMenu", 0, new[] { 360 }, new int[0])]
     [InlineData("eEnableTransmitMenu", 0, new[] { 320, 324, 328, 332, 336, 340, 348, 352, 396, 400, 404, 408 }, new int[0])]
-    [InlineData("eDisableAllMenu", 1, new int[0], new[] { 320, 348, 352, 380, 384, 388, 392, 396, 400, 404, 408 })]
+    [InlineData("eDisableAllMenu", 1, new int[0], new[] { 320, 324, 328, 332, 336, 340, 344, 348, 352, 356, 364, 368, 372, 376, 380, 384, 388, 392, 396, 400, 404, 408, 412, 416, 420, 424 })]
     [InlineData("eAllTransmitMenu", 1, new[] { 324, 328 }, new[] { 412, 416, 420 })]
     [InlineData("99", 1, new int[0], new int[0])]
     public void SetMenuItemStateGroups(string item, int choice, int[] ones, int[] zeros)
@@ -140,18 +140,21 @@ public unsafe class NativeWindowTests
         Assert.Equal(new[] { "invoke -550" }, Calls(fg, 1));
     }
 
+    // Redraw is back on whether the highlight moves or not; Insert stops at the last row.
     [Theory]
-    [InlineData(false, 1, 1, 0)]
-    [InlineData(true, 1, 1, 0)]
-    [InlineData(true, 2, 3, 1)]
-    public void PayKeysMoveOnlyFromRowTwo(bool insert, int start, int row, int redraw)
+    [InlineData(false, 1, 1)]
+    [InlineData(true, 1, 1)]
+    [InlineData(true, 2, 3)]
+    [InlineData(true, 9, 9)]
+    public void PayKeysMoveOnlyFromRowTwo(bool insert, int start, int row)
     {
         byte* pay = Block(300);
         CMSFlexGrid* fg = (CMSFlexGrid*)(pay + 172);
+        GridOf(fg).rows = 10;
         SetGridRow(fg, start);
         if (insert) OnPayKeyInsert((CEditPay*)pay, null, 0);
         else OnPayKeyDelete((CEditPay*)pay, null, 0);
-        Assert.Equal((row, redraw), (GridOf(fg).row, GridOf(fg).redraw));
+        Assert.Equal((row, 1), (GridOf(fg).row, GridOf(fg).redraw));
     }
 
     // A cell editor: its window at +32; tagMSG: +4 message, +8 wParam, +12 lParam.
