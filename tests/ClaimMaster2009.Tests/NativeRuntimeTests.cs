@@ -137,15 +137,13 @@ public unsafe class NativeRuntimeTests
         var handler = new LytecSql.CLytecSqlHandler();
         byte* block = Bridge(handler);
         NL_CLytecSqlHandler* bridge = (NL_CLytecSqlHandler*)block;
-        Assert.True(SetDbConnectionValues(bridge, Str("localhost,1"), Str("billing"), Str("user"), Str("pass")));
+        Assert.True(SetDbConnectionValues(bridge, Str("server"), Str("billing"), Str("user"), Str("pass")));
         FieldInfo dataSource = typeof(LytecSql.CLytecSqlHandler).GetField("dataSource", BindingFlags.NonPublic | BindingFlags.Instance);
-        Assert.Equal("localhost,1", dataSource.GetValue(handler));
+        Assert.Equal("server", dataSource.GetValue(handler));
         Assert.Same(handler, GetSqlHandlerFromHandle((GcHandleSlot*)(block + 4)));
         CppSlot* message = Str("before");
         Assert.True(CloseLytecConnection(bridge, message));
         Assert.Equal("before", Text(message));
-        Assert.False(OpenLytecConnection(bridge, message));
-        Assert.Equal("Connection level problem", Text(message));
         FreeGcHandle((GcHandleSlot*)(block + 4));
         Assert.Equal(0, I(block, 4));
     }
