@@ -696,22 +696,22 @@ internal partial class Module1
 
     internal static void ThrowNestedLoadFailure(Exception innerException, Exception nestedException)
     {
-        throw new b.ModuleLoadExceptionHandlerException("A nested exception occurred after the primary exception that caused the C++ module to fail to load.\n", innerException, nestedException);
+        throw new CrtImplementationDetails.ModuleLoadExceptionHandlerException(CrtImplementationDetails.ModuleLoadException.Nested, innerException, nestedException);
     }
 
     internal static void ThrowModuleLoadFailure(string errorMessage)
     {
-        throw new b.ModuleLoadException(errorMessage);
+        throw new CrtImplementationDetails.ModuleLoadException(errorMessage);
     }
 
     internal static void ThrowModuleLoadFailure(string errorMessage, Exception innerException)
     {
-        throw new b.ModuleLoadException(errorMessage, innerException);
+        throw new CrtImplementationDetails.ModuleLoadException(errorMessage, innerException);
     }
 
     internal static void RegisterUninitializer(EventHandler handler)
     {
-        b.ModuleUninitializer._ModuleUninitializer.AddHandler(handler);
+        CrtImplementationDetails.ModuleUninitializer._ModuleUninitializer.AddHandler(handler);
     }
 
     [SecuritySafeCritical]
@@ -764,26 +764,26 @@ internal partial class Module1
 
     internal static void ResetProgressD()
     {
-        dld = b.Progress.State.Uninitialized;
+        dld = CrtImplementationDetails.Progress.State.Uninitialized;
     }
 
     internal static void ResetProgressY()
     {
-        dky = b.Progress.State.Uninitialized;
+        dky = CrtImplementationDetails.Progress.State.Uninitialized;
     }
 
     internal static void ResetProgressG()
     {
-        dlg = b.Progress.State.Uninitialized;
+        dlg = CrtImplementationDetails.Progress.State.Uninitialized;
     }
 
     internal static void ResetProgressT()
     {
-        dkt = b.Progress.State.Uninitialized;
+        dkt = CrtImplementationDetails.Progress.State.Uninitialized;
     }
 
     [SecurityCritical]
-    internal unsafe static void InitDefaultAppDomain(b.LanguageSupport* e)
+    internal unsafe static void InitDefaultAppDomain(CrtImplementationDetails.LanguageSupport* e)
     {
         SetHandleMessage((LoaderHandle*)e, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
         ffl();
@@ -791,7 +791,7 @@ internal partial class Module1
 
     [DebuggerStepThrough]
     [SecurityCritical]
-    internal unsafe static void RegisterUnloadEvents(b.LanguageSupport* e)
+    internal unsafe static void RegisterUnloadEvents(CrtImplementationDetails.LanguageSupport* e)
     {
         SetHandleMessage((LoaderHandle*)e, "The C++ module failed to load during registration for the unload events.\n");
         RegisterUninitializer(new EventHandler(OnProcessUnload));
@@ -849,7 +849,7 @@ internal partial class Module1
     [DebuggerStepThrough]
     [SecurityCritical]
     [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
-    internal unsafe static void ReleaseLoaderHandle(b.LanguageSupport* e, Exception innerException)
+    internal unsafe static void ReleaseLoaderHandle(CrtImplementationDetails.LanguageSupport* e, Exception innerException)
     {
         try
         {
@@ -871,14 +871,14 @@ internal partial class Module1
     }
 
     [SecurityCritical]
-    internal unsafe static b.LanguageSupport* InitLanguageSupport(b.LanguageSupport* e)
+    internal unsafe static CrtImplementationDetails.LanguageSupport* InitLanguageSupport(CrtImplementationDetails.LanguageSupport* e)
     {
         AllocHandleSlot((LoaderHandle*)e);
         return e;
     }
 
     [SecurityCritical]
-    internal unsafe static void DisposeLanguageSupport(b.LanguageSupport* e)
+    internal unsafe static void DisposeLanguageSupport(CrtImplementationDetails.LanguageSupport* e)
     {
         FreeHandleSlot((LoaderHandle*)e);
     }
@@ -891,7 +891,7 @@ internal partial class Module1
     [DebuggerStepThrough]
     [SecurityCritical]
     [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
-    internal unsafe static void StartNativeModule(b.LanguageSupport* e)
+    internal unsafe static void StartNativeModule(CrtImplementationDetails.LanguageSupport* e)
     {
         bool flag = false;
         RuntimeHelpers.PrepareConstrainedRegions();

@@ -9,7 +9,7 @@ internal partial class Module1
     [ModuleInitializer]
     internal static unsafe void InitializeModule()
     {
-        b.LanguageSupport* languageSupport = (b.LanguageSupport*)@new(4);
+        CrtImplementationDetails.LanguageSupport* languageSupport = (CrtImplementationDetails.LanguageSupport*)@new(4);
         InitLanguageSupport(languageSupport);
         try
         {

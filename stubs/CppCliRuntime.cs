@@ -10,7 +10,7 @@ namespace System.Runtime.CompilerServices
     internal sealed class ModuleInitializerAttribute : Attribute { }
 }
 
-namespace b
+namespace CrtImplementationDetails
 {
     internal class ModuleUninitializer
     {
@@ -39,7 +39,7 @@ internal partial class Module1
     // dlt: head of the facet list; dlx: the stored value's handle.
     internal static int dla, dkq, dll;
     internal static bool dli, dlj, dlk, dlo, dkv;
-    internal static b.Progress.State dkt, dky, dld, dlg;
+    internal static CrtImplementationDetails.Progress.State dkt, dky, dld, dlg;
     internal static unsafe _Fac_node* dlt;
     internal static unsafe void* dlx;
 
@@ -67,7 +67,7 @@ internal partial class Module1
     /// <summary>
     /// The module initialize step: the default domain, then the unload events.
     /// </summary>
-    internal static unsafe void ffz(b.LanguageSupport* e)
+    internal static unsafe void ffz(CrtImplementationDetails.LanguageSupport* e)
     {
         InitDefaultAppDomain(e);
         RegisterUnloadEvents(e);

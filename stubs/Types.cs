@@ -58,7 +58,7 @@ namespace std
     internal struct locale { internal struct facet { } }
 }
 
-namespace b
+namespace CrtImplementationDetails
 {
     internal struct LanguageSupport { }
 

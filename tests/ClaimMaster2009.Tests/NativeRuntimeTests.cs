@@ -20,7 +20,7 @@ public unsafe class NativeRuntimeTests
         Assert.True(IsInitialized());
         Assert.False(ShouldRunStartupCleanup());
         int loads = dll;
-        b.LanguageSupport* support = InitLanguageSupport((b.LanguageSupport*)Block(4));
+        CrtImplementationDetails.LanguageSupport* support = InitLanguageSupport((CrtImplementationDetails.LanguageSupport*)Block(4));
         Assert.NotEqual(0, I((byte*)support, 0));
         StartNativeModule(support);
         Assert.Equal(loads + 1, dll);
@@ -36,9 +36,9 @@ public unsafe class NativeRuntimeTests
     public void ModuleLoadExceptionTextAndSerialization()
     {
         Exception primary = new InvalidOperationException("primary"), nested = new ArgumentException("nested");
-        var error = Assert.Throws<b.ModuleLoadExceptionHandlerException>(() => ThrowNestedLoadFailure(primary, nested));
+        var error = Assert.Throws<CrtImplementationDetails.ModuleLoadExceptionHandlerException>(() => ThrowNestedLoadFailure(primary, nested));
         string text = error.ToString();
-        Assert.StartsWith("\n" + typeof(b.ModuleLoadExceptionHandlerException) + ": " + b.ModuleLoadException.Nested, text);
+        Assert.StartsWith("\n" + typeof(CrtImplementationDetails.ModuleLoadExceptionHandlerException) + ": " + CrtImplementationDetails.ModuleLoadException.Nested, text);
         Assert.Contains("--- Start of primary exception ---\n" + primary + "\n--- End of primary exception ---", text);
         Assert.Contains("--- Start of nested exception ---\n" + nested + "\n--- End of nested exception ---", text);
 
@@ -46,11 +46,11 @@ public unsafe class NativeRuntimeTests
         var stream = new MemoryStream();
         formatter.Serialize(stream, error);
         stream.Position = 0;
-        var copy = (b.ModuleLoadExceptionHandlerException)formatter.Deserialize(stream);
+        var copy = (CrtImplementationDetails.ModuleLoadExceptionHandlerException)formatter.Deserialize(stream);
         Assert.Equal(error.Message, copy.Message);
         Assert.Equal("primary", copy.InnerException.Message);
         Assert.Equal("nested", copy.NestedException.Message);
-        string bare = Assert.Throws<b.ModuleLoadExceptionHandlerException>(() => ThrowNestedLoadFailure(null, null)).ToString();
+        string bare = Assert.Throws<CrtImplementationDetails.ModuleLoadExceptionHandlerException>(() => ThrowNestedLoadFailure(null, null)).ToString();
         Assert.Contains("--- Start of primary exception ---\n\n--- End", bare);
         Assert.DoesNotContain("null", bare);
     }
@@ -64,7 +64,7 @@ public unsafe class NativeRuntimeTests
         Interlocked.Increment(ref dll);
         _atexit_m_appdomain(&Boom);
         var primary = new Exception("load failed");
-        var error = Assert.Throws<b.ModuleLoadExceptionHandlerException>(() => ReleaseLoaderHandle(null, primary));
+        var error = Assert.Throws<CrtImplementationDetails.ModuleLoadExceptionHandlerException>(() => ReleaseLoaderHandle(null, primary));
         Assert.Same(primary, error.InnerException);
         Assert.Equal("boom", error.NestedException.Message);
         Assert.Equal(loads, dll);

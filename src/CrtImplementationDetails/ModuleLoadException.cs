@@ -2,7 +2,7 @@ using System;
 using System.Runtime.Serialization;
 using System.Security;
 
-namespace b
+namespace CrtImplementationDetails
 {
     /// <summary>
     /// This is an exception that is generated when there are failures trying to initialize
