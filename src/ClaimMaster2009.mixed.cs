@@ -30,7 +30,7 @@ internal partial class Module1
 
     internal unsafe static AFX_MSGMAP* GetParameterNameMessageMap(CNewParameterName* e)
     {
-        return eqi();
+        return GetParameterNameThisMessageMap();
     }
 
     /// <summary>
@@ -256,7 +256,7 @@ internal partial class Module1
 
     internal unsafe static AFX_MSGMAP* GetConfirmationMessageMap(CProcessConfirmation* e)
     {
-        return erv();
+        return GetConfirmationThisMessageMap();
     }
 
     internal unsafe static void incNumBills(CppSlot* sVal)
@@ -489,7 +489,7 @@ internal partial class Module1
 
     internal unsafe static AFX_MSGMAP* GetResultMessageMap(CProcessResult* e)
     {
-        return esg();
+        return GetResultThisMessageMap();
     }
 
     /// <summary>
@@ -506,7 +506,7 @@ internal partial class Module1
 
     internal unsafe static AFX_MSGMAP* GetResetTranMessageMap(ResetTranID* e)
     {
-        return fbp();
+        return GetResetTranThisMessageMap();
     }
 
     internal unsafe static void NoOpInitialize(ResetTranID* e)
@@ -523,7 +523,7 @@ internal partial class Module1
     /// </summary>
     internal unsafe static int InitResetTranDialog(ResetTranID* e)
     {
-        fll((CDialog*)e);
+        BaseOnInitDialog((CDialog*)e);
         SendMessageA(*(int*)((byte*)e + 296), 197u, 9u, 0);
         return 1;
     }
@@ -540,7 +540,7 @@ internal partial class Module1
 
     internal unsafe static AFX_MSGMAP* GetFolderDialogMessageMap(CSelectFolderDialog* e)
     {
-        return fck();
+        return GetFolderDialogThisMessageMap();
     }
 
     internal unsafe static void SetFolderPath(CSelectFolderDialog* e, sbyte* lpcstrPath)
@@ -603,7 +603,7 @@ internal partial class Module1
 
     internal unsafe static AFX_MSGMAP* GetTransmitMessageMap(CTransmitConnection* e)
     {
-        return feh();
+        return GetTransmitThisMessageMap();
     }
 
     /// <summary>
@@ -613,22 +613,22 @@ internal partial class Module1
     /// </summary>
     internal unsafe static int OnInitTransmitDialog(CTransmitConnection* e)
     {
-        fll((CDialog*)e);
+        BaseOnInitDialog((CDialog*)e);
         CTransmitConnection* ptr = (CTransmitConnection*)((byte*)e + 184);
         // The text at +184 fills the first field and is also passed to dnj below, so both show the
         // same value.
-        fmf((CWnd*)((byte*)e + 652), GetCString((ElementBuffer*)ptr));
-        fmf((CWnd*)((byte*)e + 768), GetCString((ElementBuffer*)((byte*)e + 176)));
-        fmf((CWnd*)((byte*)e + 884), GetCString((ElementBuffer*)((byte*)e + 180)));
+        SetWindowText((CWnd*)((byte*)e + 652), GetCString((ElementBuffer*)ptr));
+        SetWindowText((CWnd*)((byte*)e + 768), GetCString((ElementBuffer*)((byte*)e + 176)));
+        SetWindowText((CWnd*)((byte*)e + 884), GetCString((ElementBuffer*)((byte*)e + 180)));
         CTransmitConnection* ptr2 = (CTransmitConnection*)((byte*)e + 1004);
         dnj((CApax*)ptr2, GetCString((ElementBuffer*)ptr));
         dnk((CApax*)ptr2, *(int*)((byte*)e + 172));
         dni((CApax*)ptr2, *(int*)((byte*)e + 168));
         bool flag = dnh((CApax*)ptr2) == 8;
-        fnh((CWnd*)((byte*)e + 536), !flag ? 1 : 0);
-        fnh((CWnd*)((byte*)e + 420), flag ? 1 : 0);
-        fnh((CWnd*)((byte*)e + 188), flag ? 1 : 0);
-        fnh((CWnd*)((byte*)e + 304), flag ? 1 : 0);
+        EnableWindow((CWnd*)((byte*)e + 536), !flag ? 1 : 0);
+        EnableWindow((CWnd*)((byte*)e + 420), flag ? 1 : 0);
+        EnableWindow((CWnd*)((byte*)e + 188), flag ? 1 : 0);
+        EnableWindow((CWnd*)((byte*)e + 304), flag ? 1 : 0);
         dnn((CApax*)ptr2, flag ? 1 : 0);
         dne((CApax*)ptr2, 1);
         return 1;
@@ -638,10 +638,10 @@ internal partial class Module1
     {
         CTransmitConnection* ptr = (CTransmitConnection*)((byte*)e + 1004);
         bool flag = dnh((CApax*)ptr) == 8;
-        fnh((CWnd*)((byte*)e + 536), !flag ? 1 : 0);
-        fnh((CWnd*)((byte*)e + 420), flag ? 1 : 0);
-        fnh((CWnd*)((byte*)e + 188), flag ? 1 : 0);
-        fnh((CWnd*)((byte*)e + 304), flag ? 1 : 0);
+        EnableWindow((CWnd*)((byte*)e + 536), !flag ? 1 : 0);
+        EnableWindow((CWnd*)((byte*)e + 420), flag ? 1 : 0);
+        EnableWindow((CWnd*)((byte*)e + 188), flag ? 1 : 0);
+        EnableWindow((CWnd*)((byte*)e + 304), flag ? 1 : 0);
         dnn((CApax*)ptr, flag ? 1 : 0);
         dna((CApax*)ptr);
         dno((CApax*)ptr, 1);
@@ -652,10 +652,10 @@ internal partial class Module1
     {
         CTransmitConnection* ptr = (CTransmitConnection*)((byte*)e + 1004);
         bool flag = dnh((CApax*)ptr) == 8;
-        fnh((CWnd*)((byte*)e + 536), !flag ? 1 : 0);
-        fnh((CWnd*)((byte*)e + 420), flag ? 1 : 0);
-        fnh((CWnd*)((byte*)e + 188), flag ? 1 : 0);
-        fnh((CWnd*)((byte*)e + 304), flag ? 1 : 0);
+        EnableWindow((CWnd*)((byte*)e + 536), !flag ? 1 : 0);
+        EnableWindow((CWnd*)((byte*)e + 420), flag ? 1 : 0);
+        EnableWindow((CWnd*)((byte*)e + 188), flag ? 1 : 0);
+        EnableWindow((CWnd*)((byte*)e + 304), flag ? 1 : 0);
         dnn((CApax*)ptr, 0);
     }
 
@@ -675,10 +675,10 @@ internal partial class Module1
         dnd((CApax*)ptr);
         dnn((CApax*)ptr, 0);
         bool flag = dnh((CApax*)ptr) == 8;
-        fnh((CWnd*)((byte*)e + 536), !flag ? 1 : 0);
-        fnh((CWnd*)((byte*)e + 420), flag ? 1 : 0);
-        fnh((CWnd*)((byte*)e + 188), flag ? 1 : 0);
-        fnh((CWnd*)((byte*)e + 304), flag ? 1 : 0);
+        EnableWindow((CWnd*)((byte*)e + 536), !flag ? 1 : 0);
+        EnableWindow((CWnd*)((byte*)e + 420), flag ? 1 : 0);
+        EnableWindow((CWnd*)((byte*)e + 188), flag ? 1 : 0);
+        EnableWindow((CWnd*)((byte*)e + 304), flag ? 1 : 0);
         dnn((CApax*)ptr, flag ? 1 : 0);
     }
 

@@ -91,7 +91,7 @@ internal partial class Module1
     /// <summary>
     /// CDialog::OnInitDialog: lets the default focus be set.
     /// </summary>
-    internal static unsafe int fll(CDialog* pthis)
+    internal static unsafe int BaseOnInitDialog(CDialog* pthis)
     {
         return 1;
     }
@@ -99,7 +99,7 @@ internal partial class Module1
     /// <summary>
     /// CWnd::SetWindowText.
     /// </summary>
-    internal static unsafe void fmf(CWnd* pthis, sbyte* lpszString)
+    internal static unsafe void SetWindowText(CWnd* pthis, sbyte* lpszString)
     {
         WindowOf(*(int*)((byte*)pthis + 32)).text = new string(lpszString);
     }
@@ -107,7 +107,7 @@ internal partial class Module1
     /// <summary>
     /// CWnd::EnableWindow.
     /// </summary>
-    internal static unsafe int fnh(CWnd* pthis, int bEnable)
+    internal static unsafe int EnableWindow(CWnd* pthis, int bEnable)
     {
         return EnableWindow(*(int*)((byte*)pthis + 32), bEnable);
     }
@@ -305,12 +305,12 @@ internal partial class Module1
     internal static unsafe AFX_MSGMAP* GetInsDefaultsThisMessageMap() => (AFX_MSGMAP*)StaticBlock();
     internal static unsafe AFX_MSGMAP* GetLogonThisMessageMap() => (AFX_MSGMAP*)StaticBlock();
     internal static unsafe AFX_MSGMAP* GetMainFrameThisMessageMap() => (AFX_MSGMAP*)StaticBlock();
-    internal static unsafe AFX_MSGMAP* eqi() => (AFX_MSGMAP*)StaticBlock();
-    internal static unsafe AFX_MSGMAP* erv() => (AFX_MSGMAP*)StaticBlock();
-    internal static unsafe AFX_MSGMAP* esg() => (AFX_MSGMAP*)StaticBlock();
-    internal static unsafe AFX_MSGMAP* fbp() => (AFX_MSGMAP*)StaticBlock();
-    internal static unsafe AFX_MSGMAP* fck() => (AFX_MSGMAP*)StaticBlock();
-    internal static unsafe AFX_MSGMAP* feh() => (AFX_MSGMAP*)StaticBlock();
+    internal static unsafe AFX_MSGMAP* GetParameterNameThisMessageMap() => (AFX_MSGMAP*)StaticBlock();
+    internal static unsafe AFX_MSGMAP* GetConfirmationThisMessageMap() => (AFX_MSGMAP*)StaticBlock();
+    internal static unsafe AFX_MSGMAP* GetResultThisMessageMap() => (AFX_MSGMAP*)StaticBlock();
+    internal static unsafe AFX_MSGMAP* GetResetTranThisMessageMap() => (AFX_MSGMAP*)StaticBlock();
+    internal static unsafe AFX_MSGMAP* GetFolderDialogThisMessageMap() => (AFX_MSGMAP*)StaticBlock();
+    internal static unsafe AFX_MSGMAP* GetTransmitThisMessageMap() => (AFX_MSGMAP*)StaticBlock();
     internal static unsafe CRuntimeClass* GetClaimMasterDocRuntimeClass() => (CRuntimeClass*)StaticBlock();
     internal static unsafe CRuntimeClass* GetClaimMasterViewRuntimeClass() => (CRuntimeClass*)StaticBlock();
     internal static unsafe CRuntimeClass* GetLogonRuntimeClass() => (CRuntimeClass*)StaticBlock();
