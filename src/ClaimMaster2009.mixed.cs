@@ -15,17 +15,16 @@ internal partial class Module1
     {
         // The handle is stored as a 32-bit int. Reading it back this way assumes 32-bit pointers,
         // as AllocHandleSlot does when it stores it.
-        IntPtr intPtr = new IntPtr(*(int*)(void*)e);
-        GCHandle gCHandle = (GCHandle)intPtr;
-        return (LytecSql.CLytecSqlHandler)gCHandle.Target;
+        GCHandle handle = (GCHandle)new IntPtr(*(int*)e);
+        return (LytecSql.CLytecSqlHandler)handle.Target;
     }
 
     internal unsafe static void ExchangeParameterNameData(CNewParameterName* e, CDataExchange* pDX)
     {
         // The text slot at offset 148 is bound to control 1000 and limited to 56 characters.
-        CNewParameterName* ptr = (CNewParameterName*)((byte*)e + 148);
-        DDX_Text(pDX, 1000, (CppSlot*)ptr);
-        DDV_MaxChars(pDX, (CppSlot*)ptr, 56);
+        CppSlot* parameterName = (CppSlot*)((byte*)e + 148);
+        DDX_Text(pDX, 1000, parameterName);
+        DDV_MaxChars(pDX, parameterName, 56);
     }
 
     internal unsafe static AFX_MSGMAP* GetParameterNameMessageMap(CNewParameterName* e)
@@ -39,23 +38,23 @@ internal partial class Module1
     /// </summary>
     internal unsafe static void ResetNoNpiTable(NoNpiTable* e)
     {
-        NoNpiTable* ptr = (NoNpiTable*)((byte*)e + 12);
-        uint num = 200u;
+        ElementBuffer* slot = (ElementBuffer*)((byte*)e + 12);
+        uint remaining = 200u;
         while (true)
         {
-            EmptyString((ElementBuffer*)ptr);
-            FreeExtra((ElementBuffer*)ptr);
-            ptr = (NoNpiTable*)((byte*)ptr + 4);
-            num--;
-            if (num == 0)
+            EmptyString(slot);
+            FreeExtra(slot);
+            slot = (ElementBuffer*)((byte*)slot + 4);
+            remaining--;
+            if (remaining == 0)
             {
                 break;
             }
         }
         *(int*)((byte*)e + 4) = 0;
-        NoNpiTable* ptr2 = (NoNpiTable*)((byte*)e + 8);
-        EmptyString((ElementBuffer*)ptr2);
-        FreeExtra((ElementBuffer*)ptr2);
+        ElementBuffer* text = (ElementBuffer*)((byte*)e + 8);
+        EmptyString(text);
+        FreeExtra(text);
     }
 
     /// <summary>
@@ -200,35 +199,35 @@ internal partial class Module1
         *(int*)((byte*)e + 4) = *(int*)((byte*)h + 4);
         CopyCString((CppSlot*)((byte*)e + 8), (CppSlot*)((byte*)h + 8));
         *(int*)((byte*)e + 12) = *(int*)((byte*)h + 12);
-        Segment* ptr = (Segment*)((byte*)e + 16);
+        byte* row = (byte*)e + 16;
         // This is the distance from the destination to the source. Adding it to any destination
         // address gives the matching source field, so one cursor walks both blocks.
-        int num = (int)((byte*)h - (byte*)e);
-        uint num2 = 31u;
+        int distance = (int)((byte*)h - (byte*)e);
+        uint rows = 31u;
         while (true)
         {
-            Segment* ptr2 = (Segment*)((byte*)ptr + (nint)num);
-            *(int*)ptr = *(int*)ptr2;
+            byte* sourceRow = row + distance;
+            *(int*)row = *(int*)sourceRow;
             // The slots start right after the row's leading int. This offset is measured from
-            // ptr2, which is the same distance as from e to h.
-            Segment* ptr3 = (Segment*)((byte*)ptr + 4);
-            int num3 = (int)((byte*)ptr2 - (byte*)ptr);
-            uint num4 = 21u;
+            // sourceRow, which is the same distance as from e to h.
+            byte* slot = row + 4;
+            int slotDistance = (int)(sourceRow - row);
+            uint slots = 21u;
             while (true)
             {
                 // Copies the slots with CopyCString, as the header slot at +8 is copied, rather than as
                 // raw ints.
-                CopyCString((CppSlot*)ptr3, (CppSlot*)((byte*)ptr3 + (nint)num3));
-                ptr3 = (Segment*)((byte*)ptr3 + 4);
-                num4--;
-                if (num4 == 0)
+                CopyCString((CppSlot*)slot, (CppSlot*)(slot + slotDistance));
+                slot += 4;
+                slots--;
+                if (slots == 0)
                 {
                     break;
                 }
             }
-            ptr = (Segment*)((byte*)ptr + 88);
-            num2--;
-            if (num2 == 0)
+            row += 88;
+            rows--;
+            if (rows == 0)
             {
                 break;
             }
@@ -445,37 +444,37 @@ internal partial class Module1
     internal unsafe static COleDateTimeSpan* SubtractDates(COleDateTime* e, COleDateTimeSpan* h, COleDateTime* date)
     {
         double value = *(double*)e;
-        double num;
+        double days;
         // Values above minus half a second (0.5 / 86400 days) already lie on a continuous scale
         // and are used as they are.
         if (value > -5.787037037037037E-06)
         {
-            num = value;
+            days = value;
         }
         else
         {
             // A negative OLE date holds whole days before the epoch, with the fraction counted
             // forward. This maps it onto a continuous axis. For example, -1.25: ceil gives -1, and
             // -1 - (-0.25) = -0.75.
-            double num2 = ceil(value);
-            num = num2 - (value - num2);
+            double wholeDays = ceil(value);
+            days = wholeDays - (value - wholeDays);
         }
-        double value2 = *(double*)date;
-        double num3;
-        if (value2 > -5.787037037037037E-06)
+        double otherValue = *(double*)date;
+        double otherDays;
+        if (otherValue > -5.787037037037037E-06)
         {
-            num3 = value2;
+            otherDays = otherValue;
         }
         else
         {
-            double num4 = ceil(value2);
-            num3 = num4 - (value2 - num4);
+            double otherWholeDays = ceil(otherValue);
+            otherDays = otherWholeDays - (otherValue - otherWholeDays);
         }
-        double num5 = (*(double*)h = num - num3);
+        double span = (*(double*)h = days - otherDays);
         *(int*)((byte*)h + 8) = 0;
         // A span beyond plus or minus 3615897 days keeps its value but is marked with status 1.
         // Callers must check the status, not just the number.
-        if (num5 < -3615897.0 || num5 > 3615897.0)
+        if (span < -3615897.0 || span > 3615897.0)
         {
             *(int*)((byte*)h + 8) = 1;
         }
@@ -560,25 +559,25 @@ internal partial class Module1
     /// </summary>
     internal unsafe static void ResetTaxIdTable(TaxIdTable* e)
     {
-        TaxIdTable* ptr = (TaxIdTable*)((byte*)e + 404);
-        uint num = 99u;
+        ElementBuffer* column2 = (ElementBuffer*)((byte*)e + 404);
+        uint remaining = 99u;
         while (true)
         {
             // This is column one, 396 bytes before the cursor. The cursor itself walks column two.
-            TaxIdTable* ptr2 = (TaxIdTable*)((byte*)ptr - 396);
-            EmptyString((ElementBuffer*)ptr2);
-            FreeExtra((ElementBuffer*)ptr2);
-            EmptyString((ElementBuffer*)ptr);
-            FreeExtra((ElementBuffer*)ptr);
-            TaxIdTable* ptr3 = (TaxIdTable*)((byte*)ptr + 396);
-            EmptyString((ElementBuffer*)ptr3);
-            FreeExtra((ElementBuffer*)ptr3);
-            TaxIdTable* ptr4 = (TaxIdTable*)((byte*)ptr + 792);
-            EmptyString((ElementBuffer*)ptr4);
-            FreeExtra((ElementBuffer*)ptr4);
-            ptr = (TaxIdTable*)((byte*)ptr + 4);
-            num--;
-            if (num == 0)
+            ElementBuffer* column1 = (ElementBuffer*)((byte*)column2 - 396);
+            EmptyString(column1);
+            FreeExtra(column1);
+            EmptyString(column2);
+            FreeExtra(column2);
+            ElementBuffer* column3 = (ElementBuffer*)((byte*)column2 + 396);
+            EmptyString(column3);
+            FreeExtra(column3);
+            ElementBuffer* column4 = (ElementBuffer*)((byte*)column2 + 792);
+            EmptyString(column4);
+            FreeExtra(column4);
+            column2 = (ElementBuffer*)((byte*)column2 + 4);
+            remaining--;
+            if (remaining == 0)
             {
                 break;
             }
@@ -614,72 +613,72 @@ internal partial class Module1
     internal unsafe static int OnInitTransmitDialog(CTransmitConnection* e)
     {
         BaseOnInitDialog((CDialog*)e);
-        CTransmitConnection* ptr = (CTransmitConnection*)((byte*)e + 184);
+        ElementBuffer* text = (ElementBuffer*)((byte*)e + 184);
         // The text at +184 fills the first field and is also passed to dnj below, so both show the
         // same value.
-        SetWindowText((CWnd*)((byte*)e + 652), GetCString((ElementBuffer*)ptr));
+        SetWindowText((CWnd*)((byte*)e + 652), GetCString(text));
         SetWindowText((CWnd*)((byte*)e + 768), GetCString((ElementBuffer*)((byte*)e + 176)));
         SetWindowText((CWnd*)((byte*)e + 884), GetCString((ElementBuffer*)((byte*)e + 180)));
-        CTransmitConnection* ptr2 = (CTransmitConnection*)((byte*)e + 1004);
-        dnj((CApax*)ptr2, GetCString((ElementBuffer*)ptr));
-        dnk((CApax*)ptr2, *(int*)((byte*)e + 172));
-        dni((CApax*)ptr2, *(int*)((byte*)e + 168));
-        bool flag = dnh((CApax*)ptr2) == 8;
+        CApax* apax = (CApax*)((byte*)e + 1004);
+        dnj(apax, GetCString(text));
+        dnk(apax, *(int*)((byte*)e + 172));
+        dni(apax, *(int*)((byte*)e + 168));
+        bool flag = dnh(apax) == 8;
         EnableWindow((CWnd*)((byte*)e + 536), !flag ? 1 : 0);
         EnableWindow((CWnd*)((byte*)e + 420), flag ? 1 : 0);
         EnableWindow((CWnd*)((byte*)e + 188), flag ? 1 : 0);
         EnableWindow((CWnd*)((byte*)e + 304), flag ? 1 : 0);
-        dnn((CApax*)ptr2, flag ? 1 : 0);
-        dne((CApax*)ptr2, 1);
+        dnn(apax, flag ? 1 : 0);
+        dne(apax, 1);
         return 1;
     }
 
     internal unsafe static void OnTransmitChanged(CTransmitConnection* e)
     {
-        CTransmitConnection* ptr = (CTransmitConnection*)((byte*)e + 1004);
-        bool flag = dnh((CApax*)ptr) == 8;
+        CApax* apax = (CApax*)((byte*)e + 1004);
+        bool flag = dnh(apax) == 8;
         EnableWindow((CWnd*)((byte*)e + 536), !flag ? 1 : 0);
         EnableWindow((CWnd*)((byte*)e + 420), flag ? 1 : 0);
         EnableWindow((CWnd*)((byte*)e + 188), flag ? 1 : 0);
         EnableWindow((CWnd*)((byte*)e + 304), flag ? 1 : 0);
-        dnn((CApax*)ptr, flag ? 1 : 0);
-        dna((CApax*)ptr);
-        dno((CApax*)ptr, 1);
-        dmz((CApax*)ptr);
+        dnn(apax, flag ? 1 : 0);
+        dna(apax);
+        dno(apax, 1);
+        dmz(apax);
     }
 
     internal unsafe static void OnTransmitToggle(CTransmitConnection* e)
     {
-        CTransmitConnection* ptr = (CTransmitConnection*)((byte*)e + 1004);
-        bool flag = dnh((CApax*)ptr) == 8;
+        CApax* apax = (CApax*)((byte*)e + 1004);
+        bool flag = dnh(apax) == 8;
         EnableWindow((CWnd*)((byte*)e + 536), !flag ? 1 : 0);
         EnableWindow((CWnd*)((byte*)e + 420), flag ? 1 : 0);
         EnableWindow((CWnd*)((byte*)e + 188), flag ? 1 : 0);
         EnableWindow((CWnd*)((byte*)e + 304), flag ? 1 : 0);
-        dnn((CApax*)ptr, 0);
+        dnn(apax, 0);
     }
 
     internal unsafe static void LoadTransmitData(CTransmitConnection* e)
     {
-        CTransmitConnection* ptr = (CTransmitConnection*)((byte*)e + 1004);
-        dni((CApax*)ptr, *(int*)((byte*)e + 168));
-        dnk((CApax*)ptr, *(int*)((byte*)e + 172));
-        dnj((CApax*)ptr, GetCString((ElementBuffer*)((byte*)e + 184)));
-        dmx((CApax*)ptr);
-        dnn((CApax*)ptr, 1);
+        CApax* apax = (CApax*)((byte*)e + 1004);
+        dni(apax, *(int*)((byte*)e + 168));
+        dnk(apax, *(int*)((byte*)e + 172));
+        dnj(apax, GetCString((ElementBuffer*)((byte*)e + 184)));
+        dmx(apax);
+        dnn(apax, 1);
     }
 
     internal unsafe static void OnTransmitRefresh(CTransmitConnection* e)
     {
-        CTransmitConnection* ptr = (CTransmitConnection*)((byte*)e + 1004);
-        dnd((CApax*)ptr);
-        dnn((CApax*)ptr, 0);
-        bool flag = dnh((CApax*)ptr) == 8;
+        CApax* apax = (CApax*)((byte*)e + 1004);
+        dnd(apax);
+        dnn(apax, 0);
+        bool flag = dnh(apax) == 8;
         EnableWindow((CWnd*)((byte*)e + 536), !flag ? 1 : 0);
         EnableWindow((CWnd*)((byte*)e + 420), flag ? 1 : 0);
         EnableWindow((CWnd*)((byte*)e + 188), flag ? 1 : 0);
         EnableWindow((CWnd*)((byte*)e + 304), flag ? 1 : 0);
-        dnn((CApax*)ptr, flag ? 1 : 0);
+        dnn(apax, flag ? 1 : 0);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
@@ -719,8 +718,7 @@ internal partial class Module1
     {
         // The fields are read in GUID layout: a 4-byte part, two 2-byte parts, then eight single
         // bytes at offsets 8 to 15.
-        Guid result = new Guid((uint)(*(int*)guid), *(ushort*)((byte*)guid + 4), *(ushort*)((byte*)guid + 6), *(byte*)((byte*)guid + 8), *(byte*)((byte*)guid + 9), *(byte*)((byte*)guid + 10), *(byte*)((byte*)guid + 11), *(byte*)((byte*)guid + 12), *(byte*)((byte*)guid + 13), *(byte*)((byte*)guid + 14), *(byte*)((byte*)guid + 15));
-        return result;
+        return new Guid((uint)(*(int*)guid), *(ushort*)((byte*)guid + 4), *(ushort*)((byte*)guid + 6), *(byte*)((byte*)guid + 8), *(byte*)((byte*)guid + 9), *(byte*)((byte*)guid + 10), *(byte*)((byte*)guid + 11), *(byte*)((byte*)guid + 12), *(byte*)((byte*)guid + 13), *(byte*)((byte*)guid + 14), *(byte*)((byte*)guid + 15));
     }
 
     [SecuritySafeCritical]
@@ -833,9 +831,9 @@ internal partial class Module1
         {
             // The decrement is taken before the exit callback runs. fgc runs only after the
             // callback, and only when this was the last load.
-            bool flag = Interlocked.Decrement(ref dll) == 0;
+            bool lastLoad = Interlocked.Decrement(ref dll) == 0;
             RunAppExitCallback();
-            if (flag)
+            if (lastLoad)
             {
                 fgc();
             }
@@ -853,9 +851,9 @@ internal partial class Module1
     {
         try
         {
-            bool flag = Interlocked.Decrement(ref dll) == 0;
+            bool lastLoad = Interlocked.Decrement(ref dll) == 0;
             RunAppExitCallback();
-            if (flag)
+            if (lastLoad)
             {
                 fgc();
             }
@@ -884,8 +882,8 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// The counter dll is incremented inside an empty try's finally. Its flag is set in that same
-    /// region, so the increment and the flag cannot be separated by an asynchronous exception. Only
+    /// The counter dll is incremented inside an empty try's finally. counted is set in that same
+    /// region, so the increment and counted cannot be separated by an asynchronous exception. Only
     /// a counted load is undone by ReleaseLoaderHandle.
     /// </summary>
     [DebuggerStepThrough]
@@ -893,7 +891,7 @@ internal partial class Module1
     [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
     internal unsafe static void StartNativeModule(CrtImplementationDetails.LanguageSupport* e)
     {
-        bool flag = false;
+        bool counted = false;
         RuntimeHelpers.PrepareConstrainedRegions();
         try
         {
@@ -905,13 +903,13 @@ internal partial class Module1
             finally
             {
                 Interlocked.Increment(ref dll);
-                flag = true;
+                counted = true;
             }
             ffz(e);
         }
         catch (Exception innerException)
         {
-            if (flag)
+            if (counted)
             {
                 ReleaseLoaderHandle(e, innerException);
             }
@@ -920,7 +918,7 @@ internal partial class Module1
         }
         catch
         {
-            if (flag)
+            if (counted)
             {
                 ReleaseLoaderHandle(e, null);
             }
@@ -944,9 +942,8 @@ internal partial class Module1
     [SecurityCritical]
     internal unsafe static void FreeHandleSlot(LoaderHandle* e)
     {
-        IntPtr value = new IntPtr(*(int*)e);
-        GCHandle gCHandle = (GCHandle)value;
-        gCHandle.Free();
+        GCHandle handle = (GCHandle)new IntPtr(*(int*)e);
+        handle.Free();
         *(int*)e = 0;
     }
 
@@ -954,18 +951,16 @@ internal partial class Module1
     [SecurityCritical]
     internal unsafe static LoaderHandle* SetHandleMessage(LoaderHandle* e, string t)
     {
-        IntPtr value = new IntPtr(*(int*)e);
-        GCHandle gCHandle = (GCHandle)value;
-        gCHandle.Target = t;
+        GCHandle handle = (GCHandle)new IntPtr(*(int*)e);
+        handle.Target = t;
         return e;
     }
 
     [SecuritySafeCritical]
     internal unsafe static string GetHandleMessage(LoaderHandle* e)
     {
-        IntPtr value = new IntPtr(*(int*)e);
-        GCHandle gCHandle = (GCHandle)value;
-        return (string)gCHandle.Target;
+        GCHandle handle = (GCHandle)new IntPtr(*(int*)e);
+        return (string)handle.Target;
     }
 
     /// <summary>
@@ -1034,32 +1029,32 @@ internal partial class Module1
     /// </summary>
     internal unsafe static void AddFacetNode(locale.facet* e)
     {
-        _Fac_node* ptr = (_Fac_node*)@new(8u);
-        bool flag = false;
-        _Fac_node* ptr2;
+        _Fac_node* node = (_Fac_node*)@new(8u);
+        bool finished = false;
+        _Fac_node* head;
         try
         {
-            if (ptr != null)
+            if (node != null)
             {
-                *(int*)ptr = (int)dlt;
-                *(int*)((byte*)ptr + 4) = (int)e;
-                ptr2 = ptr;
+                *(int*)node = (int)dlt;
+                *(int*)((byte*)node + 4) = (int)e;
+                head = node;
             }
             else
             {
-                ptr2 = null;
+                head = null;
             }
-            flag = true;
+            finished = true;
         }
         finally
         {
             // Frees the node only if the setup above did not finish.
-            if (!flag)
+            if (!finished)
             {
-                delete(ptr);
+                delete(node);
             }
         }
-        dlt = ptr2;
+        dlt = head;
     }
 
     [DebuggerStepThrough]

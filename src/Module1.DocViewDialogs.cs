@@ -9,18 +9,16 @@ internal partial class Module1
 	/// </summary>
 	static internal int ConvertToHResult( UInt32 nError )
 	{
-		uint TreturnValue; // Return value of the function
 		if (((int)nError <= 0))
 		{
-			TreturnValue = nError;
+			return (int)nError;
 		}
 		else
 		{
 			// Keeps only the low 16 bits of the code, then sets the failure bit and facility 7
 			// (Win32). Example: 0x0002 becomes 0x80070002.
-			TreturnValue = (nError & 0xFFFF) | 0x80070000;
+			return (int)((nError & 0xFFFF) | 0x80070000);
 		}
-		return (int)TreturnValue;
 	}
 	unsafe internal static int RegisterComModule( ATL.CComModule* e, sbyte* lpszRes, int bRegister, ATL._ATL_REGMAP_ENTRY* pMapEntries )
 	{
@@ -44,32 +42,32 @@ internal partial class Module1
 	/// </summary>
 	unsafe static internal CObject* CreateClaimMasterDoc()
 	{
-		CClaimMasterDoc* e = ( CClaimMasterDoc*)@new( ( uint)  220 ); // Temp. value of the new operator
-		bool p = false;
-		CClaimMasterDoc* h; // Return value of the function
+		CClaimMasterDoc* memory = ( CClaimMasterDoc*)@new( 220 );
+		bool constructed = false;
+		CClaimMasterDoc* document;
 		try
 		{
-			if ((e != null))
+			if ((memory != null))
 			{
-				h = ConstructClaimMasterDoc( e );
+				document = ConstructClaimMasterDoc( memory );
 			}
 			else
 			{
-				h = null;
+				document = null;
 			}
 			// The flag is set only after construction returns normally. If the constructor throws,
 			// the finally block frees the raw block, so an allocation never leaks and a half-built
 			// object is never returned.
-			p = true;
+			constructed = true;
 		}
 		finally
 		{
-			if (! p)
+			if (! constructed)
 			{
-				___CxxCallUnwindDelDtor( (delegate*<void*, void>)(&OperatorDelete), (void*)e );
+				___CxxCallUnwindDelDtor( (delegate*<void*, void>)(&OperatorDelete), memory );
 			}
 		}
-		return (CObject*) h;
+		return (CObject*) document;
 	}
 	unsafe static internal CRuntimeClass* GetClaimMasterDocClass()
 	{
@@ -85,16 +83,14 @@ internal partial class Module1
 	/// </summary>
 	unsafe static internal int IsDocumentLoaded( CClaimMasterDoc* e )
 	{
-		int TreturnValue; // Return value of the function
 		if ((BaseOnNewDocument( (CDocument*)e ) != 0))
 		{
-			TreturnValue = 1;
+			return 1;
 		}
 		else
 		{
-			TreturnValue = 0;
+			return 0;
 		}
-		return TreturnValue;
 	}
 	unsafe static internal void SerializeClaimMasterDoc( CClaimMasterDoc* e, CArchive* ar )
 	{
@@ -151,29 +147,29 @@ internal partial class Module1
 	{
 		// Same allocate, construct and unwind-delete pattern as CreateClaimMasterDoc, here with a
 		// 172-byte view object.
-		CClaimMasterView* e = ( CClaimMasterView*)@new( ( uint)  172 ); // Temp. value of the new operator
-		bool p = false;
-		CClaimMasterView* h; // Return value of the function
+		CClaimMasterView* memory = ( CClaimMasterView*)@new( 172 );
+		bool constructed = false;
+		CClaimMasterView* view;
 		try
 		{
-			if ((e != null))
+			if ((memory != null))
 			{
-				h = ConstructClaimMasterView( e );
+				view = ConstructClaimMasterView( memory );
 			}
 			else
 			{
-				h = null;
+				view = null;
 			}
-			p = true;
+			constructed = true;
 		}
 		finally
 		{
-			if (! p)
+			if (! constructed)
 			{
-				___CxxCallUnwindDelDtor( (delegate*<void*, void>)(&OperatorDelete), (void*)e );
+				___CxxCallUnwindDelDtor( (delegate*<void*, void>)(&OperatorDelete), memory );
 			}
 		}
-		return (CObject*) h;
+		return (CObject*) view;
 	}
 	unsafe static internal CRuntimeClass* GetClaimMasterViewClass()
 	{
@@ -185,12 +181,11 @@ internal partial class Module1
 	}
 	unsafe static internal int PreCreateClaimMasterView( CClaimMasterView* e, tagCREATESTRUCTA* cs )
 	{
-		int TreturnValue; // Return value of the function
 		// The base CEditView style is computed first and then masked. Running the mask before the
 		// base call would let the base call put the bits back.
-		TreturnValue = EditViewPreCreateWindow( (CEditView*)e, cs );
+		int result = EditViewPreCreateWindow( (CEditView*)e, cs );
 		*(int*)((nint)cs + 32) = *(int*)((nint)cs + 32) & - 1048705;
-		return TreturnValue;
+		return result;
 	}
 	unsafe static internal void OnDrawClaimView( CClaimMasterView* e, CDC* pDC )
 	{
@@ -546,8 +541,7 @@ internal partial class Module1
 			return false;
 		}
 		stripComment( sInputLine );
-		int sIdx;
-		sIdx = 0;
+		int sIdx = 0;
 		while ((sIdx < GetLength( (ATL.ElementBuffer*)sInputLine )))
 		{
 			if ((GetCharAt( (ATL.ElementBuffer*)sInputLine, sIdx ) != 32 && GetCharAt( (ATL.ElementBuffer*)sInputLine, sIdx ) != 9))
@@ -560,14 +554,7 @@ internal partial class Module1
 	}
 	static internal bool IsNumeric( sbyte cIn )
 	{
-		bool _temp_TreturnValue;
-		if (((cIn >= '0') && (cIn <= '9')))
-		{
-			_temp_TreturnValue = true;
-		} else {
-			_temp_TreturnValue = false;
-		}
-		return _temp_TreturnValue;
+		return ((cIn >= '0') && (cIn <= '9'));
 	}
 	unsafe static internal void ExchangeLogonData( CLogon* e, CDataExchange* pDX )
 	{
@@ -879,9 +866,8 @@ internal partial class Module1
 	{
 		// The slot holds a 32-bit GCHandle value. It is freed and then zeroed so a second call
 		// does not free a stale handle. A zero slot, however, is still cast and freed.
-		IntPtr h = new IntPtr(*(int*)e);
-		GCHandle p = (GCHandle)h;
-		p.Free();
+		GCHandle handle = (GCHandle)new IntPtr(*(int*)e);
+		handle.Free();
 		*(int*)e = 0;
 	}
 
