@@ -5,7 +5,7 @@ using LytecSql;
 using Xunit;
 
 /// <summary>
-/// Jobs M1 and M2: the billing-database lookups and the CMSQL connection, against the sample
+/// The billing-database lookups and the CMSQL connection, against the sample
 /// billing database of stubs/sqlserver.
 /// </summary>
 [Collection("sqlserver")]

@@ -7,7 +7,7 @@ using Maintenance;
 using Xunit;
 
 /// <summary>
-/// Jobs M3 to M7: tags, levels/practices/insurances, editing a config in the settings pages,
+/// Tags, levels/practices/insurances, editing a config in the settings pages,
 /// the .tbl picker and the maintenance window, against the CMSQL database of db/.
 /// </summary>
 [Collection("sqlserver")]

@@ -6,7 +6,7 @@ using Xunit;
 using static Module1;
 using static N;
 
-// Jobs N1-N5, N7, N8: claim totals, X12 envelope, character checks, dates, HRESULTs,
+// Claim totals, X12 envelope, character checks, dates, HRESULTs,
 // insurance defaults, table resets.
 [Collection("native")]
 public unsafe class NativeClaimTests
@@ -24,7 +24,6 @@ public unsafe class NativeClaimTests
         }
     }
 
-    // N1
     [Fact]
     public void ErrorThenReportTotalsEachTakeTheirClaim()
     {
@@ -47,7 +46,6 @@ public unsafe class NativeClaimTests
         Assert.Equal(100.5, dTotInvalidCharges);
     }
 
-    // N2
     [Fact]
     public void FmtIsa09PadsAThreeCharacterValueToSix()
     {
@@ -121,7 +119,6 @@ public unsafe class NativeClaimTests
         Assert.NotEqual(I(src, 2740), I(dst, 2740));
     }
 
-    // N3
     [Fact]
     public void NotCommentOnCommentTrailingCommentAndCode()
     {
@@ -179,7 +176,6 @@ public unsafe class NativeClaimTests
         Assert.False(IsStringNotEqual(a, b) || IsStringEqual(a, c) || IsStringEqual(Str(""), Ansi(" ")));
     }
 
-    // N4
     [Fact]
     public void SubtractDatesGivesTheSpanAndMarksOneOutOfRange()
     {
@@ -217,7 +213,6 @@ public unsafe class NativeClaimTests
         Assert.Equal(105L, ComputeOffset((OffsetCursor*)cursor));
     }
 
-    // N5
     [Fact]
     public void ToGuidReadsTheFieldsInGuidLayout()
     {
@@ -247,7 +242,7 @@ public unsafe class NativeClaimTests
         else Assert.Equal(hr, Assert.IsType<COMException>(e).ErrorCode);
     }
 
-    // N7: CCfgInsDefault: +4 name, +8 count, three columns of 999 slots from +12, 3996 apart.
+    // CCfgInsDefault: +4 name, +8 count, three columns of 999 slots from +12, 3996 apart.
     private static byte* InsDefault(string name, int count, string a, string b, string c)
     {
         byte* d = Block(12000);
@@ -308,7 +303,7 @@ public unsafe class NativeClaimTests
         Assert.False(InsuranceDefaultDiffers((CCfgInsDefault*)(dlg + 156), (CCfgInsDefault*)(dlg + 12156)));
     }
 
-    // N8: NoNpiTable: +4 count, +8 a string, 200 slots from +12 (to 812).
+    // NoNpiTable: +4 count, +8 a string, 200 slots from +12 (to 812).
     [Fact]
     public void ResetNoNpiTableEmptiesItsSlotsCountAndName()
     {

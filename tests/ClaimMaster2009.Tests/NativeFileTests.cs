@@ -4,7 +4,7 @@ using Xunit;
 using static Module1;
 using static N;
 
-// Jobs N6 (bill file) and N11 (std::string and file-buffer internals).
+// The bill file, and the std::string and file-buffer internals.
 [Collection("native")]
 public unsafe class NativeFileTests
 {
@@ -31,7 +31,6 @@ public unsafe class NativeFileTests
         return (n, new string(buf, 0, n < 0 ? 0 : n));
     }
 
-    // N6
     [Fact]
     public void ReadSegmentReadsToEachTildeDroppingLineEnds()
     {
@@ -147,7 +146,7 @@ public unsafe class NativeFileTests
         Assert.False(IsFileOpen((CBillFile*)bill));
     }
 
-    // N11: std::string: 16 inline bytes while the capacity at +20 is below 16, else a heap
+    // std::string: 16 inline bytes while the capacity at +20 is below 16, else a heap
     // pointer at +0; the length at +16.
     private static byte* StdString(string text)
     {

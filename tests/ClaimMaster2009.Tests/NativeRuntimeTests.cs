@@ -9,11 +9,10 @@ using Xunit;
 using static Module1;
 using static N;
 
-// Jobs N12 (module start and stop, module-load exceptions) and N13 (the native bridge).
+// Module start and stop, module-load exceptions, and the native bridge to the billing handler.
 [Collection("native")]
 public unsafe class NativeRuntimeTests
 {
-    // N12
     [Fact]
     public void ModuleStartedOnLoadAndStartsOnAFreshSupport()
     {
@@ -123,7 +122,7 @@ public unsafe class NativeRuntimeTests
         dlx = before;
     }
 
-    // N13: NL_CLytecSqlHandler: the GCHandle of the managed handler in the slot at +4.
+    // NL_CLytecSqlHandler: the GCHandle of the managed handler in the slot at +4.
     private static byte* Bridge(LytecSql.CLytecSqlHandler handler)
     {
         byte* block = Block(8);

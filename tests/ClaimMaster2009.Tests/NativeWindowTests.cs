@@ -6,11 +6,11 @@ using Xunit;
 using static Module1;
 using static N;
 
-// Jobs N9 (menu state) and N10 (dialogs and windows on the window stand-in).
+// Menu state, and dialogs and windows on the window stand-in.
 [Collection("native")]
 public unsafe class NativeWindowTests
 {
-    // N9: the app's main frame pointer is the int at +28 of the app block; the menu slots are
+    // The app's main frame pointer is the int at +28 of the app block; the menu slots are
     // ints at +320..+424 of the frame, here all 7 ("untouched") to start with.
     private static byte* App(out byte* frame)
     {
@@ -76,7 +76,7 @@ public unsafe class NativeWindowTests
         Assert.Equal(Expect(ones, zeros), Slots(frame));
     }
 
-    // N10: the transmit dialog: controls at +188, +304, +420 (one group) and +536 (the other),
+    // The transmit dialog: controls at +188, +304, +420 (one group) and +536 (the other),
     // fields at +652, +768, +884, the modem control at +1004.
     private static byte* Transmit(int state)
     {
