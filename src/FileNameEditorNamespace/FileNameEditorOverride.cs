@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms.Design;
 using System.Windows.Forms;
-using System.Windows.Forms.Design;
 using System.ComponentModel;
 using System.IO;
 
