@@ -965,11 +965,11 @@ internal partial class Module1
 
     /// <summary>
     /// Pops and destroys every node on the facet list, from newest to oldest. The list is left
-    /// empty, so a second run does nothing. fjp runs only if fjo was reached.
+    /// empty, so a second run does nothing. LockitDestructor runs only if Lockit was reached.
     /// </summary>
     internal unsafe static void RunAtExitNodes()
     {
-        bool flag = false;
+        bool locked = false;
         int cookie = 0;
         RuntimeHelpers.PrepareConstrainedRegions();
         try
@@ -980,8 +980,8 @@ internal partial class Module1
             }
             finally
             {
-                fjo(cookie);
-                flag = true;
+                Lockit(cookie);
+                locked = true;
             }
             while (dlt != null)
             {
@@ -994,18 +994,18 @@ internal partial class Module1
         }
         finally
         {
-            if (flag)
+            if (locked)
             {
-                fjp(cookie);
+                LockitDestructor(cookie);
             }
         }
     }
 
     internal unsafe static void* DestroyFacetNode(_Fac_node* e, uint h)
     {
-        fgn(e);
-        // Bit 0 of h decides whether the node memory is released after fgn. RunAtExitNodes always
-        // passes 1.
+        FacNodeDestructor(e);
+        // Bit 0 of h decides whether the node memory is released after FacNodeDestructor.
+        // RunAtExitNodes always passes 1.
         if ((h & 1) != 0)
         {
             delete(e);

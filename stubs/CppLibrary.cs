@@ -149,19 +149,22 @@ internal partial class Module1
     /// <summary>
     /// Destroys a facet node's facet: the node gives up its reference.
     /// </summary>
-    internal static unsafe void fgn(_Fac_node* pthis)
+    internal static unsafe void FacNodeDestructor(_Fac_node* pthis)
     {
         *(int*)((byte*)pthis + 4) = 0;
     }
 
     private static readonly object localeLock = new object();
 
-    internal static void fjo(int kind)
+    /// <summary>
+    /// std::_Lockit: takes the library's lock; its destructor releases it.
+    /// </summary>
+    internal static void Lockit(int kind)
     {
         System.Threading.Monitor.Enter(localeLock);
     }
 
-    internal static void fjp(int kind)
+    internal static void LockitDestructor(int kind)
     {
         System.Threading.Monitor.Exit(localeLock);
     }
